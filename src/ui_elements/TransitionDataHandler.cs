@@ -1,0 +1,9 @@
+using System.Runtime.Serialization.Json;
+
+namespace ZaltaLix
+{
+    public static class TransitionDataHandler
+    {
+        public static string caseID;
+    }
+}
