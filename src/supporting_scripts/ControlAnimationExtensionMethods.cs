@@ -11,7 +11,7 @@ namespace ZaltaLix
     public static class ControlAnimationExtensionMethods
     {
         // Fade in
-        public static void AnimationFadeIn(this UIElement targetControl, double pDuration, double pStartTime)
+        public static void AnimationFadeIn(this UIElement targetControl, double pDuration = 0.2, double pStartTime = 0)
         {
             DoubleAnimation fadeIn = new DoubleAnimation(1, new Duration(TimeSpan.FromSeconds(pDuration)));
             Storyboard.SetTarget(fadeIn, targetControl);
@@ -36,7 +36,7 @@ namespace ZaltaLix
         }
 
         // Fade out
-        public static void AnimationFadeOut(this UIElement targetControl, double pDuration, double pStartTime)
+        public static void AnimationFadeOut(this UIElement targetControl, double pDuration = 0.2, double pStartTime = 0)
         {
             DoubleAnimation fadeOut = new DoubleAnimation(0, new Duration(TimeSpan.FromSeconds(pDuration)));
             Storyboard.SetTarget(fadeOut, targetControl);
