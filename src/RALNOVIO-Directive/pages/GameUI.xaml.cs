@@ -198,8 +198,8 @@ namespace ZaltaLix.pages
             // Event Handler for Drag to Move
             departureBoard.PreviewMouseMove += DragToMove_PreviewMouseMove;
             arrivalBoard.PreviewMouseMove += DragToMove_PreviewMouseMove;
-            departureBoard.PreviewMouseUp += DragToMove_PreviewMouseUp;
-            arrivalBoard.PreviewMouseUp += DragToMove_PreviewMouseUp;
+            departureBoard.MouseUp += DragToMove_PreviewMouseUp;
+            arrivalBoard.MouseUp += DragToMove_PreviewMouseUp;
 
             // Add boards to Canvas
             ConspiracyBoardLayer.Children.Add(departureBoard);
@@ -283,7 +283,7 @@ namespace ZaltaLix.pages
             foreach (var question in myGame.g[pCategory.CategoryIndex].Questions) // Iterate over questions to add to Canvas
             {
                 Button tempButton;
-                BitmapImage tempImage = new BitmapImage(new Uri(directoryStem + "/" + question.ImageLink, UriKind.Relative));
+                BitmapImage tempImage = new BitmapImage(new Uri(directoryStem + "/" + question.ImageLink, UriKind.Absolute));
                 RenderOptions.SetBitmapScalingMode(tempImage, BitmapScalingMode.HighQuality); // Application Thumbnails DecodePixelWidth Fails On WXP.
                 double imageWidth = (float)tempImage.Width;
                 double imageHeight = (float)tempImage.Height;
