@@ -1,6 +1,7 @@
 using ZaltaLix.pages;
 using Microsoft.Win32;
 using System;
+using System.Globalization;
 using System.IO;
 using System.Windows.Controls;
 using System.Xml;
@@ -94,7 +95,7 @@ namespace ZaltaLix
             {
                 caseFile.ReadToFollowing("case");
                 caseFile.MoveToFirstAttribute();
-                version = Convert.ToDouble(caseFile.Value);
+                version = Convert.ToDouble(caseFile.Value, CultureInfo.InvariantCulture);
                 caseFile.MoveToNextAttribute();
                 caseFile.MoveToNextAttribute();
                 caseName = Convert.ToString(caseFile.Value);
@@ -184,9 +185,9 @@ namespace ZaltaLix
                         g[categoryIndex].Questions[q].GraphicTilt = 0;
                         caseFile.ReadToFollowing("button");
                         caseFile.MoveToFirstAttribute();
-                        g[categoryIndex].Questions[q].PositionPercentX = (float)Convert.ToDouble(caseFile.Value);
+                        g[categoryIndex].Questions[q].PositionPercentX = (float)Convert.ToDouble(caseFile.Value, CultureInfo.InvariantCulture);
                         caseFile.MoveToNextAttribute();
-                        g[categoryIndex].Questions[q].PositionPercentY = (float)Convert.ToDouble(caseFile.Value);
+                        g[categoryIndex].Questions[q].PositionPercentY = (float)Convert.ToDouble(caseFile.Value, CultureInfo.InvariantCulture);
                         caseFile.MoveToNextAttribute();
                         connectionSideIndex = Convert.ToInt32(caseFile.Value);
                         caseFile.MoveToNextAttribute();
@@ -293,10 +294,10 @@ namespace ZaltaLix
                         try
                         {
                             // positions are optional in save files
-                            saveFile.MoveToNextAttribute();
-                            g[c].Questions[q].PositionPercentX = Convert.ToSingle(saveFile.Value);
-                            saveFile.MoveToNextAttribute();
-                            g[c].Questions[q].PositionPercentY = Convert.ToSingle(saveFile.Value);
+                            if (saveFile.MoveToNextAttribute())
+                                g[c].Questions[q].PositionPercentX = Convert.ToSingle(saveFile.Value);
+                            if (saveFile.MoveToNextAttribute())
+                                g[c].Questions[q].PositionPercentY = Convert.ToSingle(saveFile.Value);
                         }
                         catch
                         {

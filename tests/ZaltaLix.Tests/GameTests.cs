@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.IO;
+using System.Threading;
 using System.Xml.Linq;
 using Xunit;
 using ZaltaLix.classes;
@@ -121,6 +123,47 @@ namespace ZaltaLix.Tests
             // the main menu reads the profile back from the save file
             XElement saved = XElement.Load(Path.Combine(folder, "saveFile.ipardata"));
             Assert.Equal(new[] { "1", "2", "Ada", "Byron", "ada@example.org" }, Array.ConvertAll(new[] { "categoryIndex", "caseStatus", "profileFirst", "profileLast", "profileMail" }, a => (string)saved.Attribute(a)));
+        }
+
+        [Fact]
+        public void SaveFileWithoutPositionsKeepsTheCaseFilePositions()
+        {
+            Game game = Start(caseFile, false);
+            game.g[0].Questions[1].RevealBuffer = 1;
+            game.SaveGame(0, 1, settings);
+            XElement saved = XElement.Load(Path.Combine(folder, "saveFile.ipardata"));
+            foreach (XElement question in saved.Descendants("question"))
+            {
+                question.SetAttributeValue("positionPercentX", null);
+                question.SetAttributeValue("positionPercentY", null);
+            }
+            saved.Save(Path.Combine(folder, "saveFile.ipardata"));
+
+            Question desk = Start(caseFile, true).g[0].Questions[1];
+
+            Assert.Equal(1, desk.RevealBuffer);
+            Assert.Equal(50, desk.PositionPercentX);
+            Assert.Equal(60, desk.PositionPercentY);
+        }
+
+        [Fact]
+        public void CaseFileDecimalsReadTheSameUnderACommaCulture()
+        {
+            string decimals = Path.Combine(folder, "caseFile.ipardata");
+            File.WriteAllText(decimals, File.ReadAllText(caseFile).Replace("x=\"10\" y=\"20\"", "x=\"10.5\" y=\"20.25\""));
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Question ledger = Start(decimals, false).g[0].Questions[0];
+
+                Assert.Equal(10.5, ledger.PositionPercentX);
+                Assert.Equal(20.25, ledger.PositionPercentY);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]
