@@ -69,7 +69,14 @@ namespace ZaltaLix
                 }
                 else
                 {
-                    Process.Start(software.Manual);
+                    try
+                    {
+                        Process.Start(software.Manual);
+                    }
+                    catch
+                    {
+                        MessageBox.Show("The manual could not be opened.\nIs it installed, and is there a program to open it?", "Error", MessageBoxButton.OK, MessageBoxImage.None);
+                    }
                 }
             }
 

@@ -14,6 +14,8 @@ namespace ZaltaLix
             if (Process.GetProcessesByName(currentProcess.ProcessName).Length > 1)
             {
                 MessageBox.Show("Application already running");
+                // The running instance still uses the Landing and Staging folders: leave them to it
+                Exit -= Application_Exit;
                 Application.Current.Shutdown();
             }
         }
