@@ -30,6 +30,7 @@ namespace ZaltaLix
                     }
                     catch
                     {
+                        if (i == 9) throw;
                         Thread.Sleep(100);
                     }
                 }

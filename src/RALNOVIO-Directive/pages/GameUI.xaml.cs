@@ -1159,6 +1159,9 @@ namespace ZaltaLix.pages
                     catch (Exception ex)
                     {
                         Console.WriteLine("The process failed: {0}", ex.ToString());
+                        tempQuestion.Justification = "";
+                        MessageBox.Show("The file " + origFile + " could not be submitted.", "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                        return;
                     }
                 }
                 
