@@ -85,7 +85,7 @@ namespace ZaltaLix
             finally
             {
                 if (caseFile != null)
-                    ((IDisposable)caseFile).Dispose();
+                    caseFile.Dispose();
             }
 
             // initialize graph
@@ -254,7 +254,7 @@ namespace ZaltaLix
             finally
             {
                 if (caseFile != null)
-                    ((IDisposable)caseFile).Dispose();
+                    caseFile.Dispose();
             }
 
         }
@@ -310,7 +310,7 @@ namespace ZaltaLix
             finally
             {
                 if (saveFile != null)
-                    ((IDisposable)saveFile).Dispose();
+                    saveFile.Dispose();
             }
 
 
@@ -368,7 +368,7 @@ namespace ZaltaLix
             finally
             {
                 if (saveFile != null)
-                    ((IDisposable)saveFile).Dispose();
+                    saveFile.Dispose();
             }
         }
     }

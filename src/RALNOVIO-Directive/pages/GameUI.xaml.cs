@@ -285,8 +285,8 @@ namespace ZaltaLix.pages
                 Button tempButton;
                 BitmapImage tempImage = new BitmapImage(new Uri(directoryStem + "/" + question.ImageLink, UriKind.Absolute));
                 RenderOptions.SetBitmapScalingMode(tempImage, BitmapScalingMode.HighQuality); // Application Thumbnails DecodePixelWidth Fails On WXP.
-                double imageWidth = (float)tempImage.Width;
-                double imageHeight = (float)tempImage.Height;
+                double imageWidth = tempImage.Width;
+                double imageHeight = tempImage.Height;
                 double maxThumbnailLength = 80;
 
                 if (tempImage.Height > tempImage.Width)
@@ -526,9 +526,9 @@ namespace ZaltaLix.pages
                         }
 
                         float tempTilt = myGame.g[activeCategory].Questions[Math.Abs(myGame.g[activeCategory].Questions[activeIndex].Connections[i]) - 1].GraphicTilt;
-                        Canvas tempCanvas = (Canvas)(arrivalBoard.Children[0] as Canvas);
+                        Canvas tempCanvas = arrivalBoard.Children[0] as Canvas;
                         int targetIndex = Math.Abs(myGame.g[activeCategory].Questions[activeIndex].Connections[i]) - 1;
-                        Button targetButton = (Button)(tempCanvas.Children[Math.Abs(targetIndex)] as Button);
+                        Button targetButton = tempCanvas.Children[Math.Abs(targetIndex)] as Button;
                         targetButton.AnimationEvidencePullIn(tempTilt);
                     }
                 }
