@@ -54,7 +54,6 @@ namespace ZaltaLix
         {
             // open file
             int numCategories;
-            int questionStatus;
             XmlReaderSettings caseFileSettings = new XmlReaderSettings();
             XmlReader caseFile = XmlReader.Create(caseFileDestination, caseFileSettings);
             int categoryIndex;
@@ -70,7 +69,6 @@ namespace ZaltaLix
             string resourceLabel;
             string resourceLink;
             int connectionSideIndex;
-            bool startingCategorySelected = false;
 
 
             // find number of categories, populate g

@@ -470,15 +470,13 @@ namespace ZaltaLix.pages
         private void AddCloseCaseButton()
         {
             Style buttonStyle = this.FindResource("buttonBoardNavigatorExport") as Style;
-            ToggleButton closeCaseButton;
-            ToggleButton tempButton = new ToggleButton // Temporary Designator
+            ToggleButton closeCaseButton = new ToggleButton
             {
                 Content = "Close Case",
                 Style = buttonStyle
             };
 
-            NavigationPanel.Children.Add(tempButton);
-            closeCaseButton = tempButton;
+            NavigationPanel.Children.Add(closeCaseButton);
             closeCaseButton.Click += new RoutedEventHandler(CloseCase_Click);
         }
 
@@ -995,9 +993,6 @@ namespace ZaltaLix.pages
         }
         private void CorrectResponse(Button pInputButton)
         {
-            // Because Method is Shared Button with Multiple Choice + Explain
-            TextBox justifyTextBox = JustificationTextBox;
-
             // Shut off All Buttons.
             for (int i = 0; i < 5; ++i)
             {
@@ -1284,7 +1279,7 @@ namespace ZaltaLix.pages
                     string error1 = "Critical Error";
                     MessageBoxButton button = MessageBoxButton.OK;
                     MessageBoxImage behavior = MessageBoxImage.Error;
-                    MessageBoxResult result = MessageBox.Show(error0, error1, button, behavior);
+                    MessageBox.Show(error0, error1, button, behavior);
 
                     Application.Current.Shutdown();
                 }
@@ -1365,8 +1360,6 @@ namespace ZaltaLix.pages
             else { myGame.SaveGame(activeCategory, myGame.caseStatus, gameSettings); }
 
             if(File.Exists(gameSettings.SourceFile)) { File.Delete(gameSettings.SourceFile); }
-
-            String stemZip = directoryStem.Substring(0, directoryStem.Length - 5);
 
             ZipFile.CreateFromDirectory(
                 directoryStem.Substring(0, directoryStem.Length - 5),
