@@ -25,7 +25,7 @@ namespace ZaltaLix
                 {
                     WindowStartupLocation = WindowStartupLocation.CenterScreen;
                 }
-                this.SourceInitialized += (x, y) =>
+                this.SourceInitialized += (sender, args) =>
                 {
                     this.HideMinimizeAndMaximizeButtons();
                 };

@@ -96,13 +96,13 @@ namespace ZaltaLix.pages
             // Special Case for Loaded Game.
             if (saveFileLoaded == true)
             {
-                bool race0 = false;
+                bool lastCategoryFound = false;
 
                 for (int i = myGame.g.Length - 1; i >= 0; i--)
                 {
-                    if (myGame.g[i].Questions.Length > 0 && race0 == false)
+                    if (myGame.g[i].Questions.Length > 0 && lastCategoryFound == false)
                     {
-                        race0 = true;
+                        lastCategoryFound = true;
                         if (myGame.g[i].Completed == true) { AddCloseCaseButton(); }
                     }
                 }
@@ -1231,11 +1231,11 @@ namespace ZaltaLix.pages
             }
             catch
             {
-                string error0 = "The file could not be opened";
-                string error1 = "Error";
+                string messageBoxText = "The file could not be opened";
+                string caption = "Error";
                 MessageBoxButton button = MessageBoxButton.OK;
-                MessageBoxImage behavior = MessageBoxImage.Error;
-                MessageBox.Show(error0, error1, button, behavior);
+                MessageBoxImage icon = MessageBoxImage.Error;
+                MessageBox.Show(messageBoxText, caption, button, icon);
             }
         }
 
@@ -1275,11 +1275,11 @@ namespace ZaltaLix.pages
                 }
                 catch
                 {
-                    string error0 = "There was a problem exporting the submission file. Consider resetting the cache in the options menu.";
-                    string error1 = "Critical Error";
+                    string messageBoxText = "There was a problem exporting the submission file. Consider resetting the cache in the options menu.";
+                    string caption = "Critical Error";
                     MessageBoxButton button = MessageBoxButton.OK;
-                    MessageBoxImage behavior = MessageBoxImage.Error;
-                    MessageBox.Show(error0, error1, button, behavior);
+                    MessageBoxImage icon = MessageBoxImage.Error;
+                    MessageBox.Show(messageBoxText, caption, button, icon);
 
                     Application.Current.Shutdown();
                 }
