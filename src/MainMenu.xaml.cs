@@ -9,6 +9,7 @@ using System.IO;
 using System.Xml;
 using Microsoft.Win32;
 using System.Runtime.Serialization.Json;
+using ZaltaLix.classes;
 
 namespace ZaltaLix
 {
@@ -148,7 +149,7 @@ namespace ZaltaLix
                             {
                                 LoadedTitle.Text += " [In Progress]";
                             }
-                            else if (selectedCaseStatus == 2)
+                            else if (selectedCaseStatus == (int)GameState.Closed)
                             {
                                 LoadedTitle.Text += " [Completed]";
                             }
